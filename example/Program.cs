@@ -210,15 +210,24 @@ public static class Level
         Host.Press(home.x, home.y);
         foreach (BoxCollider spot in GameObject.Find(spots).GetComponentsInChildren<BoxCollider>())
         {
-            for (int stroke = 0; stroke < 20 && spot.enabled; stroke++)
-            {
-                Host.Move(spot.transform.position.x, spot.transform.position.y);
-                Host.Move(home.x, home.y);
-            }
+            Scrub(spot, home, 20);
         }
         Host.Release();
         Host.Wait(2);
         report($"{spots} cleaned with the {cleaner.name}");
+    }
+
+    /// <summary>
+    /// With a tool held at home, strokes it over the spot and back until the spot fades, at most that
+    /// many strokes.
+    /// </summary>
+    public static void Scrub(BoxCollider spot, Vector3 home, int strokes)
+    {
+        for (; strokes > 0 && spot.enabled; strokes--)
+        {
+            Host.Move(spot.transform.position.x, spot.transform.position.y);
+            Host.Move(home.x, home.y);
+        }
     }
 
     public static void Tap(GameObject target)
