@@ -201,27 +201,26 @@ public class JobTests
     /// Each scene plays through all its steps, up to Next, its ad and "levelSelection".
     /// </summary>
     [Theory]
-    [InlineData("Scene-1")]
-    [InlineData("Scene-2")]
-    [InlineData("Scene-3")]
-    [InlineData("Scene-4")]
-    [InlineData("Scene-5")]
-    [InlineData("Scene-6")]
-    public void EachLevelPlaysThroughToTheLevelSelection(string scene)
+    [InlineData("Scene-1", "12")]
+    [InlineData("Scene-2", "4")]
+    [InlineData("Scene-3", "-3.95")]
+    [InlineData("Scene-4", "-3.95")]
+    [InlineData("Scene-5", "4")]
+    [InlineData("Scene-6", "4")]
+    public void EachLevelPlaysThroughToTheLevelSelection(string scene, string toolButtonsAt)
     {
         string said = printed(() => Level.Play(scene));
-        Assert.Equal(int.Parse(scene.Substring("Scene-".Length)) + 1, PlayerPrefs.GetInt("Active_Levels"));
+        int next = int.Parse(scene.Substring("Scene-".Length)) + 1;
+        Assert.Contains($"tool buttons at x {toolButtonsAt}, Active_Levels {next}, scene {scene}", said);
+        Assert.Equal(next, PlayerPrefs.GetInt("Active_Levels"));
         Assert.Contains("ad: an interstitial would show here", said);
         Assert.Equal("levelSelection", SceneManager.GetActiveScene().name);
     }
 
+    public static TheoryData<string> Scenes => new TheoryData<string>(Level.Counts.Keys);
+
     [Theory]
-    [InlineData("Scene-1")]
-    [InlineData("Scene-2")]
-    [InlineData("Scene-3")]
-    [InlineData("Scene-4")]
-    [InlineData("Scene-5")]
-    [InlineData("Scene-6")]
+    [MemberData(nameof(Scenes))]
     public void EachSceneOpensItsNextStepAtItsOwnWasteCount(string scene)
     {
         GameObject[] waste = begin(scene);
