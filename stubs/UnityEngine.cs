@@ -358,7 +358,7 @@ namespace UnityEngine
         public static void Frame()
         {
             Time.frameCount++;
-            foreach (MonoBehaviour behaviour in Object.FindObjectsOfType<MonoBehaviour>().Where(b => b.enabled && !b.started))
+            foreach (MonoBehaviour behaviour in Object.FindObjectsOfType<MonoBehaviour>().Where(b => b.enabled && !b.started && attached(b)))
             {
                 behaviour.started = true;
                 behaviour.call("Start", null);
@@ -381,7 +381,7 @@ namespace UnityEngine
             }
             _pressed = _released = false;
 
-            foreach (MonoBehaviour behaviour in Object.FindObjectsOfType<MonoBehaviour>().Where(b => b.enabled && b.started))
+            foreach (MonoBehaviour behaviour in Object.FindObjectsOfType<MonoBehaviour>().Where(b => b.enabled && b.started && attached(b)))
             {
                 behaviour.call("Update", null);
             }
@@ -421,6 +421,11 @@ namespace UnityEngine
             _touching.Clear();
             _held = null;
         }
+
+        /// <summary>
+        /// False once the component is destroyed, so that a frame's later steps pass it by.
+        /// </summary>
+        private static bool attached(Component component) => component.gameObject.components.Contains(component);
 
         private static bool overlap(BoxCollider box, Vector3 position, Vector3 size)
         {

@@ -45,7 +45,7 @@ public class iTween : MonoBehaviour
     /// </summary>
     public static void RotateTo(GameObject target, Hashtable args)
     {
-        start(target, args, t => t.localRotation.eulerAngles, (t, v) => t.localRotation = Quaternion.Euler(v.x, v.y, v.z), from => axes(args, from));
+        rotate(target, args, from => axes(args, from));
     }
 
     /// <summary>
@@ -53,8 +53,7 @@ public class iTween : MonoBehaviour
     /// </summary>
     public static void RotateBy(GameObject target, Hashtable args)
     {
-        start(target, args, t => t.localRotation.eulerAngles, (t, v) => t.localRotation = Quaternion.Euler(v.x, v.y, v.z),
-            from => new Vector3(from.x, from.y, from.z + 360 * number(args, "z", 0)));
+        rotate(target, args, from => new Vector3(from.x, from.y, from.z + 360 * number(args, "z", 0)));
     }
 
     /// <summary>
@@ -75,6 +74,11 @@ public class iTween : MonoBehaviour
         tween._get = get;
         tween._set = set;
         tween._goal = goal;
+    }
+
+    private static void rotate(GameObject target, Hashtable args, Func<Vector3, Vector3> goal)
+    {
+        start(target, args, t => t.localRotation.eulerAngles, (t, v) => t.localRotation = Quaternion.Euler(v.x, v.y, v.z), goal);
     }
 
     private static Vector3 axes(Hashtable args, Vector3 from)
