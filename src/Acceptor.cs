@@ -100,6 +100,6 @@ public class Acceptor : MonoBehaviour
     private void hideDus()
     {
         GameObject.Find("bg").transform.GetChild(0).gameObject.GetComponent<SpriteRenderer>().sortingOrder = -1;
-        GameObject.Find("bg").transform.GetChild(0).transform.GetChild(0).gameObject.GetComponent<SpriteRenderer>().sortingOrder = -1;
+        GameObject.Find("bg").transform.GetChild(0).GetChild(0).gameObject.GetComponent<SpriteRenderer>().sortingOrder = -1;
     }
 }

@@ -104,7 +104,7 @@ public class DustBin : MonoBehaviour
 
     private void makeFalse()
     {
-        transform.GetChild(1).gameObject.SetActive(false); ;
+        transform.GetChild(1).gameObject.SetActive(false);
     }
 
     /// <summary>
@@ -195,6 +195,6 @@ public class DustBin : MonoBehaviour
     {
         yield return new WaitForSeconds(2f);
         GameObject.Find("bg").transform.GetChild(0).gameObject.GetComponent<SpriteRenderer>().sortingOrder = -1;
-        GameObject.Find("bg").transform.GetChild(0).transform.GetChild(0).gameObject.GetComponent<SpriteRenderer>().sortingOrder = -1;
+        GameObject.Find("bg").transform.GetChild(0).GetChild(0).gameObject.GetComponent<SpriteRenderer>().sortingOrder = -1;
     }
 }

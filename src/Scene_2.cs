@@ -57,14 +57,14 @@ public class Scene_2 : MonoBehaviour
     private void chairReset()
     {
         GameObject.Find("Sound").GetComponent<AudioSource>().PlayOneShot(_click);
-        iTween.RotateTo(GameObject.Find("Chair").gameObject, iTween.Hash("z", 0, "time", 0.1f, "easetype", iTween.EaseType.easeInBack, "islocal", true));
+        iTween.RotateTo(GameObject.Find("Chair"), iTween.Hash("z", 0, "time", 0.1f, "easetype", iTween.EaseType.easeInBack, "islocal", true));
         GameObject.Find("Chair").GetComponent<SpriteRenderer>().sortingOrder = 3;
         GameObject.Find("hand").GetComponent<SpriteRenderer>().sortingOrder = -1;
         GameObject.Find("Chair").GetComponent<tk2dButton>().enabled = false;
         foreach (GameObject part in wasteElements)
         {
             part.GetComponent<Animator>().enabled = true;
-            part.gameObject.AddComponent<Drag>();
+            part.AddComponent<Drag>();
         }
     }
 

@@ -129,17 +129,17 @@ public class WashScript : MonoBehaviour
         Destroy(GetComponent<Drag>());
         iTween.MoveTo(gameObject, iTween.Hash("x", 7.02f, "y", -0.58f, "time", 1.2f, "easetype", iTween.EaseType.easeInBack, "islocal", true));
         DustBin.Static.nextSceneParams();
-        GameObject.Find("1").gameObject.GetComponent<SpriteRenderer>().sortingOrder = -1;
-        GameObject.Find("2").gameObject.GetComponent<SpriteRenderer>().sortingOrder = -1;
-        GameObject.Find("3").gameObject.GetComponent<SpriteRenderer>().sortingOrder = -1;
+        GameObject.Find("1").GetComponent<SpriteRenderer>().sortingOrder = -1;
+        GameObject.Find("2").GetComponent<SpriteRenderer>().sortingOrder = -1;
+        GameObject.Find("3").GetComponent<SpriteRenderer>().sortingOrder = -1;
         GameObject.Find("MCP").GetComponent<ParticleSystem>().Play(true);
         iTween.MoveTo(GameObject.Find("nextScene"), iTween.Hash("x", 3.5f, "y", 1.6f, "time", 1.5f, "easetype", iTween.EaseType.easeOutBounce, "islocal", true, "oncomplete", "buttonHit", "oncompletetarget", gameObject));
         // Only Scene-6 also brings in the more-games and rate buttons, at the first two children
         // of "position".
         if (_scene.name.Equals("Scene-6"))
         {
-            iTween.MoveTo(GameObject.Find("MORE-GAMES"), iTween.Hash("position", GameObject.Find("position").transform.GetChild(0).gameObject.transform.position, "time", 1.5f, "easetype", iTween.EaseType.easeOutBounce, "islocal", true, "oncomplete", "true", "oncompletetarget", gameObject));
-            iTween.MoveTo(GameObject.Find("star"), iTween.Hash("position", GameObject.Find("position").transform.GetChild(1).gameObject.transform.position, "time", 1.5f, "easetype", iTween.EaseType.easeOutBounce, "islocal", true, "oncomplete", "true", "oncompletetarget", gameObject));
+            iTween.MoveTo(GameObject.Find("MORE-GAMES"), iTween.Hash("position", GameObject.Find("position").transform.GetChild(0).position, "time", 1.5f, "easetype", iTween.EaseType.easeOutBounce, "islocal", true, "oncomplete", "true", "oncompletetarget", gameObject));
+            iTween.MoveTo(GameObject.Find("star"), iTween.Hash("position", GameObject.Find("position").transform.GetChild(1).position, "time", 1.5f, "easetype", iTween.EaseType.easeOutBounce, "islocal", true, "oncomplete", "true", "oncompletetarget", gameObject));
         }
     }
 
