@@ -10,7 +10,7 @@ public class Acceptor : MonoBehaviour
     public AudioClip _acceptor;
 
     private int _count;
-    private string[] temp;
+    private string[] _nameParts;
     private bool _ispicked;
     private UnityEngine.SceneManagement.Scene _scene;
 
@@ -27,11 +27,11 @@ public class Acceptor : MonoBehaviour
         {
             GameObject.Find("Sound").GetComponent<AudioSource>().PlayOneShot(_acceptor);
             _ispicked = false;
-            // A name without '#' gives one part, so temp[1] throws.
-            temp = collider.gameObject.name.Split('#');
+            // A name without '#' gives one part, so _nameParts[1] throws.
+            _nameParts = collider.gameObject.name.Split('#');
             // The marker is found by joining both parts with no separator, and must be active at
             // that moment.
-            Vector2 arrangePos = new Vector2(GameObject.Find(temp[0] + temp[1]).transform.position.x, GameObject.Find(temp[0] + temp[1]).transform.position.y);
+            Vector2 arrangePos = new Vector2(GameObject.Find(_nameParts[0] + _nameParts[1]).transform.position.x, GameObject.Find(_nameParts[0] + _nameParts[1]).transform.position.y);
             collider.gameObject.GetComponent<SpriteRenderer>().sortingOrder = 2;
 
             // Scene-2 and Scene-5 keep separate counters on the shared Scene_2 instance.
@@ -50,7 +50,7 @@ public class Acceptor : MonoBehaviour
             // again.
             Destroy(collider.gameObject.GetComponent<Drag>()); //for removing drag script
             Destroy(collider.gameObject.GetComponent<BoxCollider>());
-            StartCoroutine(makeFalse(temp[0], temp[1]));
+            StartCoroutine(makeFalse(_nameParts[0], _nameParts[1]));
 
             if (_scene.name.Equals("Scene-2"))
             {
@@ -94,7 +94,7 @@ public class Acceptor : MonoBehaviour
     {
         yield return new WaitForSeconds(1.0f);
         GameObject.Find(name + num).SetActive(false);
-        temp = null;
+        _nameParts = null;
     }
 
     private void hideDus()
