@@ -14,7 +14,7 @@ Level.Play(args.Length > 0 ? args[0] : "Scene-1");
 public static class Level
 {
     /// <summary>
-    /// Per scene, as shared/JOBS.md lists them: waste, place items, room items, Wash, Jaal and Mud spots.
+    /// Per scene, what it waits for: waste, place items, room items, Wash, Jaal and Mud spots.
     /// </summary>
     public static readonly Dictionary<string, int[]> Counts = new Dictionary<string, int[]>
     {

@@ -9,7 +9,7 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// The jobs of shared/JOBS.md, in the example's scenes and with its pointer, then the rules they rest on.
+/// The game's jobs, in the example's scenes and with its pointer, then the rules they rest on.
 /// </summary>
 public class JobTests
 {
